@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class MyClassed : MonoBehaviour
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{
+		
+	}
+}
