@@ -201,10 +201,10 @@ public class UserManager : MonoBehaviour {
         ServerMethods.server.StartCoroutine(ServerMethods.server.GetServerTime());
         
     }
-    public void UpdateLastFetchedTimeWelveto()
+    public void UpdateLastFetchedTimeBasit()
     {
-        ServerMethods.server.onTimeFromServerWelveto += OnTimeResponseAsignWelveto;
-        ServerMethods.server.StartCoroutine(ServerMethods.server.GetServerTimeWelveto());
+        ServerMethods.server.onTimeFromServerBasit += OnTimeResponseAsignWelveto;
+        ServerMethods.server.StartCoroutine(ServerMethods.server.GetServerTimeBasit());
     }
     public void OnTimeResponseAsign(string str, bool bl)
     {
@@ -227,16 +227,16 @@ public class UserManager : MonoBehaviour {
         if (!bl)
         {
             str = str.Trim();
-            MostUsedMethod.Instance.ServerTimeWelveto = str;
-            MostUsedMethod.Instance.ServerTimeWelveto = MostUsedMethod.Instance.ServerTimeWelveto.Replace("\"", string.Empty);
-            MostUsedMethod.Instance.ServerTimeWelveto = MostUsedMethod.Instance.ServerTimeWelveto.Replace("\"", string.Empty);
-            Debug.Log("servertimeWelveto:" + MostUsedMethod.Instance.ServerTimeWelveto);
+            MostUsedMethod.Instance.ServerTimeBasit = str;
+            MostUsedMethod.Instance.ServerTimeBasit = MostUsedMethod.Instance.ServerTimeBasit.Replace("\"", string.Empty);
+            MostUsedMethod.Instance.ServerTimeBasit = MostUsedMethod.Instance.ServerTimeBasit.Replace("\"", string.Empty);
+            Debug.Log("servertimeWelveto:" + MostUsedMethod.Instance.ServerTimeBasit);
         }
         else
         {
             Debug.Log("servertime Error");
         }
-        ServerMethods.server.onTimeFromServerWelveto -= OnTimeResponseAsignWelveto;
+        ServerMethods.server.onTimeFromServerBasit -= OnTimeResponseAsignWelveto;
     }
 	
 	
