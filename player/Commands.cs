@@ -52,7 +52,9 @@ public static class Commands
     static object Target(string name, out Type type)
     {
         Component found = Host.Objects.SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == name);
-        type = found != null ? found.GetType() : new[] { typeof(GameObject), typeof(ServerMethods) }.SelectMany(t => t.Assembly.GetTypes()).First(t => t.Name == name || t.FullName == name);
+        type = found != null ? found.GetType() : new[] { typeof(GameObject), typeof(ServerMethods) }.SelectMany(t => t.Assembly.GetTypes()).FirstOrDefault(t => t.Name == name || t.FullName == name);
+        if (type == null || found == null && typeof(Component).IsAssignableFrom(type))
+            throw new ArgumentException(name + " is not in this scene");
         return found;
     }
 
