@@ -99,6 +99,19 @@ public abstract class Game : IDisposable
         return MostUsedMethod.UserID;
     }
 
+    // A user made on the server (e-mail sara@example.com, password pass1) with a coins row.
+    protected int AddUser(string country, int coins = 0)
+    {
+        JsonNode user = Api("Users/Add", "{\"Name\":\"Sara\",\"Email\":\"sara@example.com\",\"Password\":\"pass1\",\"Country\":\"" + country + "\"}");
+        Api("CoinsDetails/Add", "{\"UserID\":" + user["UserID"] + ",\"VideoCoins\":" + coins + ",\"TotalCoins\":" + coins + "}");
+        return (int)user["UserID"];
+    }
+
+    protected void SignIn(string password, string email = "sara@example.com")
+    {
+        Do("click SplashScene.SignInOrRegister", "set SplashScene.LoginEmail " + email, "set SplashScene.LoginPass " + password, "click SplashScene.LoginUser");
+    }
+
     // Sets the user's coins on the server, then the app starts again and signs in by itself.
     protected void ServerCoins(int total, int donated = 0)
     {

@@ -48,15 +48,14 @@ public class JobTests : Game
     [Fact]
     public void SignIn_RefusesWrongPassword_ThenLoadsCoinsAndKeepsPushIdAndCountry()
     {
-        var user = Api("Users/Add", "{\"Name\":\"Sara\",\"Email\":\"sara@example.com\",\"UserName\":\"sara@example.com\",\"Password\":\"pass1\",\"Country\":\"Canada\",\"Answer2\":\"old\"}");
-        Api("CoinsDetails/Add", "{\"UserID\":" + user["UserID"] + ",\"VideoCoins\":700,\"TotalCoins\":700}");
-        Do("click SplashScene.SignInOrRegister", "set SplashScene.LoginEmail sara@example.com", "set SplashScene.LoginPass wrong", "click SplashScene.LoginUser");
+        int id = AddUser("Canada", 700);
+        SignIn("wrong");
         Assert.Contains("[toast] Login Failed: Please try again. 401 Unauthorized", Output);
         Assert.True(Host.Find("LoginPanel").activeSelf);
-        Do("set SplashScene.LoginPass pass1", "click SplashScene.LoginUser");
+        SignIn("pass1");
         Assert.Equal(700, UserManager.MyCoins.TotalCoins);
         Assert.Equal("MainMenu", Scene);
-        user = Api("Users/Get/" + user["UserID"]);
+        var user = Api("Users/Get/" + id);
         Assert.Equal(OneSignalController.Instance.PlayerID, (string)user["Answer2"]);
         Assert.Equal("Canada_Coordinated Universal Time", (string)user["Country"]);
     }
@@ -274,6 +273,9 @@ public class JobTests : Game
         Assert.Equal(-1, MostUsedMethod.UserID);
         Assert.Contains("[toast] You have been terminated (finger)", Output);
         Assert.True(Host.quit);
+        Start();
+        SignIn("secret", "ali@example.com");
+        Assert.Contains("[toast] Login Failed: Please try again. 401 Unauthorized", Output);
     }
 
     [Fact]
