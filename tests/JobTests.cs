@@ -67,7 +67,8 @@ public class JobTests : Game
         Do("wait 4");
         MainMenu menu = Find<MainMenu>();
         Assert.Equal("Member ID: " + id, menu.useID.text);
-        Assert.Matches(@"^\d\. ", menu.noticBoard.text);
+        int n = int.Parse(menu.noticBoard.text.Split('.')[0]);
+        Assert.Equal(n + ". " + UserManager.Instance.announcements[n - 1], menu.noticBoard.text);
         Do("click MainMenu.OpenHelpPanel");
         Assert.True(menu.helpPanel.activeSelf);
         Do("key Escape", "click MainMenu.OnOfferWall", "click MainMenu.RateUs", "click MainMenu.FacebookLike", "click MainMenu.shareUs");
@@ -107,9 +108,9 @@ public class JobTests : Game
         int id = Register();
         ServerCoins(2500);
         Api("CoinsDetails/Sum/" + MostUsedMethod.CoinsAutoSno, "{\"TotalCoins\":500}");
-        Do("click MainMenu.OnVideoOffer", "click OfferSelection.RefreshCoinsData");
+        Do("click MainMenu.OnVideoOffer", "wait 60", "click OfferSelection.RefreshCoinsData");
         Assert.Contains("[toast] Already Fetched Data!", Output);
-        Do("wait 600", "click OfferSelection.RefreshCoinsData", "click OfferSelection.ShowEarnings");
+        Do("wait 540", "click OfferSelection.RefreshCoinsData", "click OfferSelection.ShowEarnings");
         OfferSelection offers = Find<OfferSelection>();
         Assert.Equal("3000", offers.coinTotal.text);
         Assert.Equal(3, float.Parse(offers.usdTotal.text), 3);

@@ -220,19 +220,20 @@ public class RuleTests : Game
         Assert.False(UserManager.Instance.isUserLogedIn());
     }
 
-    [Fact]
-    public void Register_OneAccountPerDevice_AndOneAccountPerEmail()
+    [Theory]
+    [InlineData("SplashScene")]
+    [InlineData("RegisterUserScript")]
+    public void Register_OneAccountPerDevice_AndOneAccountPerEmail(string screen)
     {
-        Do("click SplashScene.ContinueWithoutSignIn", "click MainMenu.UpdatePendingCoins", "click RegisterUserScript.RegisterUserMethod",
-            "set RegisterUserScript.UEmail ali@example.com", "set RegisterUserScript.UName Ali", "set RegisterUserScript.UPass secret", "click RegisterUserScript.OnRegisterCalled");
-        int id = MostUsedMethod.UserID;
-        Assert.Contains("[toast] Login Successful!", Output);
-        Assert.Equal(id, (int)Api("Users/Get/ali@example.com/")["UserID"]);
+        int id = Register();
         Start(false);
-        Register("bob@example.com");
+        Do(screen == "SplashScene" ? new[] { "click SplashScene.SignInOrRegister" } : new[] { "click SplashScene.ContinueWithoutSignIn", "click MainMenu.UpdatePendingCoins" });
+        Do("click " + screen + ".RegisterUserMethod", "set " + screen + ".UName Bob", "set " + screen + ".UEmail bob@example.com", "set " + screen + ".UPass bobpass", "click " + screen + ".OnRegisterCalled");
         Assert.Contains("[toast] Error: This device already have a registered account with member ID " + id, Output);
-        Do("set SystemInfo.deviceUniqueIdentifier second-phone", "set SplashScene.UEmail ali@example.com", "click SplashScene.OnRegisterCalled");
+        Do("set SystemInfo.deviceUniqueIdentifier second-phone", "set " + screen + ".UEmail ali@example.com", "click " + screen + ".OnRegisterCalled");
         Assert.Contains("[toast] Register Failed: Please try again. 409 Conflict", Output);
-        Assert.Null(Api("Users/Get/bob@example.com/"));
+        Do("set " + screen + ".UEmail bob@example.com", "click " + screen + ".OnRegisterCalled");
+        Assert.Equal("second-phone", (string)Api("Users/Get/bob@example.com/")["Answer1"]);
+        Assert.Equal(id + 1, MostUsedMethod.UserID);
     }
 }
