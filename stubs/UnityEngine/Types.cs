@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public static float Range(float min, float max)
         {
-            return min + (float)random.NextDouble() * (max - min);
+            return min + random.Next(0, 1000001) / 1000000f * (max - min);
         }
     }
 
