@@ -224,11 +224,6 @@ namespace UnityEngine
         {
             bools[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool b) && b;
-        }
     }
 
     public class Rigidbody2D : Component
