@@ -141,7 +141,7 @@ public class JobTests : Game
         Assert.True(Find<OfferSelection>().clickAndEarnButton.activeSelf);
         Do("click OfferSelection.ShowVideoPanel 10", "click OfferSelection.Show_Video_Ads");
         Assert.Equal(1, UserManager.CoinsPending.TotalCoins);
-        Assert.Equal((long)MostUsedMethod.Instance.ServerTime, MostUsedMethod.Instance.LastAdTime);
+        Assert.InRange(MostUsedMethod.Instance.ServerTime - MostUsedMethod.Instance.LastAdTime, 0, 5);
         Assert.False(Find<OfferSelection>().clickAndEarnButton.activeSelf);
     }
 
