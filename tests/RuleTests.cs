@@ -49,11 +49,10 @@ public class RuleTests : Game
     public void Guests_CanWatchUntilNinePoints_ThenMustSignIn()
     {
         Do("click SplashScene.ContinueWithoutSignIn");
-        for (int i = 0; i < 3; i++)
-        {
-            WatchVideo();
-            Do("key Escape", "key Escape");
-        }
+        WatchVideo();
+        WatchVideo();
+        Assert.Equal(10, UserManager.CoinsPending.TotalCoins);
+        WatchVideo();
         Assert.Equal(10, UserManager.CoinsPending.TotalCoins);
         Assert.Contains("[toast] Your'e not logged in!\nPlease signin or signup for unlimited earning and more offers.", Output);
     }

@@ -101,7 +101,7 @@ public class UserManager : MonoBehaviour {
     public void UpdateTimeData(TimeData tmdata)
     {
 		TimeList = TimeData.setNetworkData(TimeList, tmdata);
-		UpdateAdTime();
+		if (isUserLogedIn()) UpdateAdTime();
     }
 	public void UpdateTimeDataTimer(TimeData tmdata)
     {
