@@ -99,7 +99,7 @@ public class ServerMethods : MonoBehaviour
 
     public IEnumerator GetUserData(int userID = -1, string userEmail = "")
     {
-        string strToAppend = userID != -1 ? userID + string.Empty : userEmail + "/";
+        string strToAppend = userID != -1 ? userID + string.Empty : WWW.EscapeURL(userEmail) + "/";
         string Url = GlobalValues.ServerUrl + "Users/Get/" + strToAppend;
 
         WWW www = new WWW(Url);
@@ -214,7 +214,7 @@ public class ServerMethods : MonoBehaviour
     public IEnumerator RegisterNewUser(string jsonData)
     {
         yield return new WaitForSeconds(0.01f);
-        string putDataUrl = GlobalValues.ServerUrl + "/Users/Add";
+        string putDataUrl = GlobalValues.ServerUrl + "Users/Add";
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");

@@ -1,6 +1,7 @@
 // One test a job, as a user does it from the player.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -13,13 +14,24 @@ public class JobTests : Game
     public void Start_ShowsStartPanel_ThenSavedLoginSignsInByItself()
     {
         Assert.True(Host.Find("StartPanel").activeSelf);
+        string device = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        PlayerPrefs.Load(device);
         int id = Register();
+        PlayerPrefs.Save();
+        Assert.DoesNotContain("secret", File.ReadAllText(device));
+        File.Delete(device);
         Start();
         Assert.Contains("Login Success", Output);
         Assert.Equal("MainMenu", Scene);
         Assert.Equal(id, UserManager.MyUser.UserID);
         Assert.InRange(MostUsedMethod.Instance.ServerTime, (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, uint.MaxValue);
         Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd"), MostUsedMethod.Instance.ServerTimeBasit);
+        // a login saved in plain text by an earlier version still signs in, and is then kept obscured
+        PlayerPrefs.DeleteKey("PasswardOBS");
+        PlayerPrefs.SetString("Passward", "secret");
+        Start();
+        Assert.Equal("MainMenu", Scene);
+        Assert.False(PlayerPrefs.HasKey("Passward"));
     }
 
     [Fact]
@@ -130,6 +142,12 @@ public class JobTests : Game
         Assert.Equal(5 + 3, UserManager.CoinsPending.VideoCoins);
         Assert.Contains("[toast] Congrats! You have successfully earned 5 Coins.", Output);
         Assert.Equal(",adcolony_0_1,admob_0_1", (string)Api("Users/Get/" + MostUsedMethod.UserID)["Question1"]);
+        Do("set AndroidAdsScript.videoShows false");
+        WatchVideo();
+        Assert.Contains("[toast] Sorry! no video available right now! plz try other offers!", Output);
+        Do("set AndroidAdsScript.videoShows true");
+        WatchVideo();
+        Assert.Equal(5 + 3 + 3, UserManager.MyExpectedCoins.VideoCoins);
     }
 
     [Fact]
@@ -216,7 +234,10 @@ public class JobTests : Game
         Do("answer YES", "trigger BalloonManager", "wait 1");
         Assert.Equal(4, UserManager.CoinsPending.VideoCoins);
         ClearOutput();
-        Do("set Balloon.type 0", "set BalloonManager.Rval 1", "tap Balloon(Clone)");
+        Do("set Balloon.type 0", "set BalloonManager.Rval 1");
+        Host.Find("Balloon(Clone)").SendMessage("OnMouseDown");
+        Do("tap Balloon(Clone)");
+        Assert.Single(Find<BalloonManager>().PooledObjects);
         Assert.Contains("[ad] interstitial", Output);
         Assert.Equal(1, Time.timeScale);
         Do("trigger BalloonManager", "wait 1", "set BalloonManager.count 1", "collide Balloon(Clone) TopEnd", "trigger BalloonManager");

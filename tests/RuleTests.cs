@@ -72,6 +72,17 @@ public class RuleTests : Game
         Assert.Equal(sent ? 1 : 0, Output.Split("[branch] reach2000").Length - 1);
     }
 
+    [Fact]
+    public void VideoCounts_RefusedByTheServer_AreSentAgainLaterNotAtOnce()
+    {
+        Register();
+        Api("Users/Delete/" + MostUsedMethod.UserID, "{}");
+        WatchVideo();
+        Assert.Single(Output.Split("user: 404 Not Found").Skip(1));
+        Do("wait 30");
+        Assert.Equal(2, Output.Split("user: 404 Not Found").Skip(1).Count());
+    }
+
     [Theory]
     [InlineData(60000, false, "[ad] AdColony rewarded video")]
     [InlineData(60000, true, "[ad] rewarded video from adcolony")]
@@ -89,6 +100,7 @@ public class RuleTests : Game
     [InlineData("Pakistan Standard Time", "fb://group/1000000000000001/", "Jazz Cash")]
     [InlineData("India Standard Time", "fb://group/1000000000000001/", "PayPal")]
     [InlineData("Canada", "fb://group/1000000000000002/", "PayPal")]
+    [InlineData("Uzbekistan Standard Time", "fb://group/1000000000000002/", "PayPal")]
     public void PakistaniAndIndianUsers_GetTheirGroupAndPaymentMethods(string country, string group, string firstMethod)
     {
         AddUser(country);
@@ -174,6 +186,50 @@ public class RuleTests : Game
         Do("click DailyWheelManager.Open");
         Assert.Equal(available, Find<DailyWheelManager>().dailyWheelAvailable.activeSelf);
         Assert.Equal(!available, Find<DailyWheelManager>().dailyWheelUnavailable.activeSelf);
+    }
+
+    [Fact]
+    public void DailyWheel_OpenedAgainBeforeItsDayIsSaved_SpinsAndPaysOnce()
+    {
+        Register();
+        Do("click DailyWheelManager.Open", "click DailyWheelManager.Open", "wait 3", "click DailyWheelManager.StopTheWheel");
+        DailyWheelManager wheel = Find<DailyWheelManager>();
+        Assert.True(wheel.dailyWheelAvailable.activeSelf);
+        while (!wheel.claimBtn.activeSelf)
+            Host.Frame();
+        wheel.Claim();
+        wheel.Open();
+        Do("wait 12");
+        Assert.True(wheel.dailyWheelUnavailable.activeSelf);
+        Assert.Single(Output.Split("Daily Reward Earned").Skip(1));
+    }
+
+    [Theory]
+    [InlineData(true, "videoShows", "YES")]
+    [InlineData(true, "interstitialReady", "NO")]
+    [InlineData(false, null, "YES")]
+    public void Balloons_GoOnAfterAVideoThatIsNotWatched(bool signedIn, string missingAd, string answer)
+    {
+        if (signedIn)
+            Register();
+        else
+        {
+            Do("click SplashScene.ContinueWithoutSignIn");
+            WatchVideo();
+            WatchVideo();
+        }
+        int points = UserManager.CoinsPending.VideoCoins;
+        Do("scene Balloon", "wait 1");
+        if (missingAd != null)
+            Do("set AndroidAdsScript." + missingAd + " false");
+        Do("set Balloon.type 1", "set Balloon.value 4", "tap Balloon(Clone)", "answer " + answer);
+        if (missingAd != null)
+            Do("set AndroidAdsScript." + missingAd + " true");
+        Do("trigger BalloonManager", "wait 1", "set Balloon.type 1", "set Balloon.value 4");
+        ClearOutput();
+        Do("tap Balloon(Clone)", "answer YES");
+        Assert.Contains("[dialog] Watch Video?", Output);
+        Assert.Equal(points + (signedIn ? 4 : 0), UserManager.CoinsPending.VideoCoins);
     }
 
     [Theory]

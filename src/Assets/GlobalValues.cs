@@ -1,4 +1,5 @@
 using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 public class GlobalValues : MonoBehaviour {
 	
@@ -21,7 +22,7 @@ public class GlobalValues : MonoBehaviour {
 	
 	public static string Passward
 	{
-		get {return PlayerPrefs.GetString("Passward",string.Empty);}
-		set {PlayerPrefs.SetString("Passward",value);}
+		get {return ObscuredPrefs.GetString("PasswardOBS",PlayerPrefs.GetString("Passward",string.Empty));}
+		set {ObscuredPrefs.SetString("PasswardOBS",value);PlayerPrefs.DeleteKey("Passward");}
 	}
 }

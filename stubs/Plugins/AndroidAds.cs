@@ -1,6 +1,7 @@
 // Stand-in for the ad services behind AndroidAdsScript/AndroidAdsScriptPlus (AdMob, Unity Ads, AppLovin,
-// AdColony): ads are always ready and print "[ad] ..."; a rewarded video ends watched on the next frame, a
-// special interstitial ends clicked; an interstitial closes at once and the game's time runs again.
+// AdColony): ads are ready unless a host takes them away (no fill) and print "[ad] ..."; a rewarded video ends
+// watched on the next frame, a special interstitial ends clicked; an interstitial closes at once and the game's
+// time runs again.
 using System.Collections;
 using UnityEngine;
 
@@ -9,6 +10,7 @@ public class AndroidAdsScript : MonoBehaviour
     public static AndroidAdsScript current;
     public static int offerNumber = -1;
     public static string source = "adcolony";
+    public static bool videoShows = true, interstitialReady = true;
     public AndroidAdsScriptPlus ads = new AndroidAdsScriptPlus();
 
     void Awake()
@@ -19,7 +21,7 @@ public class AndroidAdsScript : MonoBehaviour
 
     public bool canShowInterAd()
     {
-        return true;
+        return interstitialReady;
     }
 
     public bool canShowAdvertisement()
@@ -34,6 +36,8 @@ public class AndroidAdsScript : MonoBehaviour
 
     public bool showAdvertisement()
     {
+        if (!videoShows)
+            return false;
         Debug.Log("[ad] rewarded video from " + source);
         StartCoroutine(ads.Ended(true));
         return true;
@@ -49,7 +53,7 @@ public class AndroidAdsScriptPlus
 
     public bool isInterReady()
     {
-        return true;
+        return AndroidAdsScript.interstitialReady;
     }
 
     public void ShowInterstitial()

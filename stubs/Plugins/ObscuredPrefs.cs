@@ -22,11 +22,21 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static void SetInt(string key, int value)
         {
+            SetString(key, value.ToString());
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return int.Parse(GetString(key, defaultValue.ToString()));
+        }
+
+        public static void SetString(string key, string value)
+        {
             string cipher = Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(value + "|" + SystemInfo.deviceUniqueIdentifier)));
             PlayerPrefs.SetString(key, cipher + ":" + Hash(key + cipher));
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static string GetString(string key, string defaultValue = "")
         {
             string[] saved = PlayerPrefs.GetString(key).Split(':');
             if (saved[0].Length == 0)
@@ -40,13 +50,14 @@ namespace CodeStage.AntiCheat.ObscuredTypes
                 }
                 return defaultValue;
             }
-            string[] plain = Encoding.UTF8.GetString(Xor(Convert.FromBase64String(saved[0]))).Split('|');
-            if (plain[1] != SystemInfo.deviceUniqueIdentifier && !foreignReported && onPossibleForeignSavesDetected != null)
+            string plain = Encoding.UTF8.GetString(Xor(Convert.FromBase64String(saved[0])));
+            int device = plain.LastIndexOf('|');
+            if (plain.Substring(device + 1) != SystemInfo.deviceUniqueIdentifier && !foreignReported && onPossibleForeignSavesDetected != null)
             {
                 foreignReported = true;
                 onPossibleForeignSavesDetected();
             }
-            return int.Parse(plain[0]);
+            return plain.Substring(0, device);
         }
 
         public static void SetBool(string key, bool value)

@@ -46,7 +46,7 @@ public class DailyWheelManager : MonoBehaviour
 
         rot = rectWheel.localRotation;
 
-        wheelIsActive = CheckIfWheelActive();
+        wheelIsActive = CheckIfWheelActive() && objectsToWin.Count == 0; // a wheel built on this screen has had its spin
         if (wheelIsActive)
             BuildWheel();
     }
@@ -146,6 +146,8 @@ public class DailyWheelManager : MonoBehaviour
 
     public void Open()
     {
+        if (objectsToWin.Count > 0 && dailyWheelAvailable.activeSelf)
+            return;
         InitializeWheel();
 
         dailyWheelAvailable.SetActive(wheelIsActive);
@@ -193,6 +195,7 @@ public class DailyWheelManager : MonoBehaviour
     }
     IEnumerator Spin()
     {
+        stopTheWheel = false;
 
         yield return new WaitForSeconds(.7f);
         float maxSpeed = UnityEngine.Random.Range(21f, 27f);

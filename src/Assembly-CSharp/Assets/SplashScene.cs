@@ -88,7 +88,7 @@ public class SplashScene : MonoBehaviour
         string email = LoginEmail.text;
         string password = LoginPass.text;
 
-        if (!string.IsNullOrEmpty(password))
+        if (!string.IsNullOrEmpty(email) && !string.IsNullOrEmpty(password))
         {
             if (password.Length >= 3)
             {
@@ -242,7 +242,7 @@ public class SplashScene : MonoBehaviour
         UserManager.Instance.ID2DataResponse -= OnID2DataResponse;
         if (error)
         {
-            GetAdditionalData();
+            Invoke("GetAdditionalData", 5);
         }
         else
         {

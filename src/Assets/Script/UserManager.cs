@@ -71,7 +71,7 @@ public class UserManager : MonoBehaviour {
             string uCountry = MyUser.Country;
             if (!string.IsNullOrEmpty(uCountry))
             {
-                if (uCountry.ToLower().Contains("india") || uCountry.ToLower().Contains("ist") ){
+                if (uCountry.ToLower().Contains("india") || Array.IndexOf(uCountry.ToLower().Split('_', ' '), "ist") >= 0 ){
 				return true;
 				}
 				else return false;
@@ -81,7 +81,7 @@ public class UserManager : MonoBehaviour {
         else
         {
             String city = MostUsedMethod.Instance.CheckTimeZone();
-            if (city.ToLower().Contains("india") || city.ToLower().Contains("ist") ){
+            if (city.ToLower().Contains("india") || Array.IndexOf(city.ToLower().Split('_', ' '), "ist") >= 0 ){
 				return true;
 				}
 				else return false;
@@ -140,7 +140,7 @@ public class UserManager : MonoBehaviour {
 		Debug.Log("user: " + data);
         if (error)
         {
-            UpdateAdTime();
+            Invoke("UpdateAdTime", 30);
         }
     }
 
@@ -592,6 +592,7 @@ public class UserManager : MonoBehaviour {
 
     private void ServerMethods_server_OnGetUserLocation(string data, bool error)
     {
+        ServerMethods.server.OnGetUserLocation -= ServerMethods_server_OnGetUserLocation;
         if (!error)
         {
             userinfo = JsonUtility.FromJson<UserInfo>(data);
@@ -693,7 +694,7 @@ public class UserManager : MonoBehaviour {
                 }
 
                 int zz = 2;
-                int.TryParse(UD.Name, out zz);
+                if (!int.TryParse(UD.Name, out zz)) zz = 2;
                 videoPointForAdmob = zz;
 
 

@@ -610,6 +610,7 @@ public class OfferSelection : MonoBehaviour
             bool state = AndroidAdsScript.current.showAdvertisement();
             if (!state)
             {
+                AndroidAdsScriptPlus.Click -= videoAdWatched;
                 AndroidToastUnity.Instance.ShowToastNotification("Sorry! no video available right now! plz try other offers!");
                 watchVideoEnable = true;
                 Videobtn.interactable = true;

@@ -76,7 +76,7 @@ public class RegisterUserScript : MonoBehaviour {
 		string loginEmail = LoginEmail.text;
 		string password = LoginPass.text;
 
-		if (!string.IsNullOrEmpty(password))
+		if (!string.IsNullOrEmpty(loginEmail) && !string.IsNullOrEmpty(password))
 		{
 			if (password.Length >= 3)
 			{

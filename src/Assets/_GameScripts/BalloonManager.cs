@@ -170,6 +170,7 @@ public class BalloonManager : MonoBehaviour {
         else
         {
             Balloon.hiding = false;
+            Time.timeScale = 1;
         }
     }
 
@@ -181,6 +182,9 @@ public class BalloonManager : MonoBehaviour {
             bool show = AndroidAdsScript.current.showAdvertisement();
             if (!show)
             {
+                AndroidAdsScriptPlus.Click -= new AndroidAdsScriptPlus.ButtonClick(videoAdWatched);
+                Balloon.hiding = false;
+                Time.timeScale = 1;
                 AndroidToastUnity.Instance.ShowToastNotification("Sorry! no video available right now! plz try other to pop up other balloons!");
             }
             watchVideoEnable = true;
@@ -196,6 +200,7 @@ public class BalloonManager : MonoBehaviour {
             else
             {
                 Balloon.hiding = false;
+                Time.timeScale = 1;
                 watchVideoEnable = true;
                 AndroidToastUnity.Instance.ShowToastNotification("Sorry! there is an error loading video!");
             }
@@ -203,6 +208,7 @@ public class BalloonManager : MonoBehaviour {
         else
         {
             Balloon.hiding = false;
+            Time.timeScale = 1;
             watchVideoEnable = true;
             AndroidToastUnity.Instance.ShowToastNotification("Sorry! no video available right now! plz try other to pop up other balloons!");
         }

@@ -118,7 +118,8 @@ public class AdminPanel : MonoBehaviour
 		{
 			Debug.Log ("OnGetUserDetails: " + jsonData);
 			UserDetials = JsonUtility.FromJson<UserData> (jsonData);
-			CoinDetail = UserDetials.CoinsDetails [0];
+			if (UserDetials.CoinsDetails.Count > 0)
+				CoinDetail = UserDetials.CoinsDetails [0];
 		}
 		server.OnGetUserDetailsResponse -= OnGetUserDetailsResponse;
 	}

@@ -56,6 +56,8 @@ public class Balloon : MonoBehaviour {
 	}
 
 	void OnMouseDown(){
+		if (Explode)
+			return;
 		BalloonManager.current.PlaySound();
 		Debug.Log ("OnMouseDown");
 		Explode = true;
@@ -91,6 +93,9 @@ public class Balloon : MonoBehaviour {
 				Time.timeScale = 0;
 				AndroidAdsScript.current.ShowFullScreenAd();
 				hiding=false;
+			} else {
+				Time.timeScale = 1;
+				hiding = false;
 			}
 			break;
 		}
