@@ -9,7 +9,7 @@ public class RegisterUserScript : MonoBehaviour {
 
 	private void Start()
 	{
-		this.server = ServerMethods.server;
+		server = ServerMethods.server;
 	}
 	////#Login_and_Register////
 
@@ -100,8 +100,8 @@ public class RegisterUserScript : MonoBehaviour {
 	private void LoginUserMethod(string email, string password)
 	{
 		OneSignalController.Instance.isIDAvailable();
-		this.server.OnGetUserDetailsResponse += new ServerMethods.ServerResponse(this.OnGetUserDetailsResponse);
-		this.server.StartCoroutine(this.server.LoginUser(email, password));
+		server.OnGetUserDetailsResponse += OnGetUserDetailsResponse;
+		server.StartCoroutine(server.LoginUser(email, password));
 
 	}
 
@@ -158,16 +158,16 @@ public class RegisterUserScript : MonoBehaviour {
 		}
 
 
-		this.server.OnGetUserDetailsResponse -= new ServerMethods.ServerResponse(this.OnGetUserDetailsResponse);
+		server.OnGetUserDetailsResponse -= OnGetUserDetailsResponse;
 
 	}
 
 	public void AddNewCoins(CoinsDetail coins)
 	{
-		this.server.OnAddCoinsResponse += new ServerMethods.ServerResponse(this.OnAddCoinsResponse);
+		server.OnAddCoinsResponse += OnAddCoinsResponse;
 
 		string data = JsonUtility.ToJson(coins);
-		this.server.StartCoroutine(this.server.AddNewCoins(data));
+		server.StartCoroutine(server.AddNewCoins(data));
 
 	}
 
@@ -205,7 +205,7 @@ public class RegisterUserScript : MonoBehaviour {
 		}
 
 
-		this.server.OnAddCoinsResponse -= new ServerMethods.ServerResponse(this.OnAddCoinsResponse);
+		server.OnAddCoinsResponse -= OnAddCoinsResponse;
 	}
 
 	public void RegisterUserMethod()
@@ -386,7 +386,7 @@ public class RegisterUserScript : MonoBehaviour {
 		}
 
 
-		this.server.OnRegisterUserResponse -= new ServerMethods.ServerResponse(this.OnRegisterUserResponse);
+		server.OnRegisterUserResponse -= OnRegisterUserResponse;
 
 	}
 

@@ -178,11 +178,11 @@ public class BalloonManager : MonoBehaviour {
     {
         if (AndroidAdsScript.current.canShowAdvertisement() && TotalUnpaidEarnings())
         {
-            AndroidAdsScriptPlus.Click += new AndroidAdsScriptPlus.ButtonClick(videoAdWatched);
+            AndroidAdsScriptPlus.Click += videoAdWatched;
             bool show = AndroidAdsScript.current.showAdvertisement();
             if (!show)
             {
-                AndroidAdsScriptPlus.Click -= new AndroidAdsScriptPlus.ButtonClick(videoAdWatched);
+                AndroidAdsScriptPlus.Click -= videoAdWatched;
                 Balloon.hiding = false;
                 Time.timeScale = 1;
                 AndroidToastUnity.Instance.ShowToastNotification("Sorry! no video available right now! plz try other to pop up other balloons!");
@@ -194,7 +194,7 @@ public class BalloonManager : MonoBehaviour {
         {
             if (AndroidAdsScript.current.ads.IsVideoLoadedAdColony)
             {
-                AndroidAdsScriptPlus.Click += new AndroidAdsScriptPlus.ButtonClick(videoAdWatched);
+                AndroidAdsScriptPlus.Click += videoAdWatched;
                 AndroidAdsScript.current.ads.ShowAdColonyRewardedVideoAd();
             }
             else
@@ -371,7 +371,7 @@ public class BalloonManager : MonoBehaviour {
         Balloon.hiding = false;
         watchVideoEnable = true;
         Time.timeScale = 1;
-        AndroidAdsScriptPlus.Click -= new AndroidAdsScriptPlus.ButtonClick(videoAdWatched);
+        AndroidAdsScriptPlus.Click -= videoAdWatched;
     }
     private int coinsToAdd;
 }

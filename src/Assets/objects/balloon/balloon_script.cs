@@ -71,7 +71,7 @@ public class Balloon : MonoBehaviour {
 			else if (!hiding) {
 				hiding = true;
 				AndroidDialog.Instance.Create ("Watch Video?", "Do you want to watch video to get " + value + " points?");
-				AndroidDialog.Instance.ActionComplete+= new System.Action<AndroidDialogResult>(onPopUpCallBack);
+				AndroidDialog.Instance.ActionComplete+= onPopUpCallBack;
 				Time.timeScale = 0;
 			}
 		} else {
