@@ -14,8 +14,8 @@ public class RegisterUserScript : MonoBehaviour {
 	////#Login_and_Register////
 
 	//Eanble and Disable Login and register
-	public UnityEngine.UI.InputField LoginEmail;
-	public UnityEngine.UI.InputField LoginPass;
+	public InputField LoginEmail;
+	public InputField LoginPass;
 	public GameObject loginPanel;
 
 
@@ -23,10 +23,10 @@ public class RegisterUserScript : MonoBehaviour {
 
 
 
-	public UnityEngine.UI.InputField UName;
-	public UnityEngine.UI.InputField UEmail;
-	public UnityEngine.UI.InputField UPass;
-	public UnityEngine.UI.InputField UCountry;
+	public InputField UName;
+	public InputField UEmail;
+	public InputField UPass;
+	public InputField UCountry;
 	public GameObject RegisterPanel;
 	public GameObject LoadingPanel;
 
@@ -61,7 +61,7 @@ public class RegisterUserScript : MonoBehaviour {
 		}
 	}
 
-	public void OnEditEnd(UnityEngine.UI.Text t)
+	public void OnEditEnd(Text t)
 	{
 		string emailID = t.text; //email of type string
 
