@@ -234,7 +234,7 @@ public class JobTests : Game
         Do("answer YES", "trigger BalloonManager", "wait 1");
         Assert.Equal(4, UserManager.CoinsPending.VideoCoins);
         ClearOutput();
-        Do("set Balloon.type 0", "set BalloonManager.Rval 1");
+        Do("set Balloon.type 0", "set BalloonManager.balloonsBeforeAd 1");
         Host.Find("Balloon(Clone)").SendMessage("OnMouseDown");
         Do("tap Balloon(Clone)");
         Assert.Single(Find<BalloonManager>().PooledObjects);

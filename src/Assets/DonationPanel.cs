@@ -65,7 +65,7 @@ public class DonationPanel : MonoBehaviour {
             cd.OtherCoins = 0;
             cd.ReferralCoins = 0;
 
-            UserManager.Instance.onUpdateSuccess1 += onUpdateResult;
+            UserManager.Instance.onDonationUpdateSuccess += onUpdateResult;
 			UserManager.Instance.UpdateDonatedCoins(cd);
 		}
 		else
@@ -91,7 +91,7 @@ public class DonationPanel : MonoBehaviour {
 		{
 			AndroidToastUnity.Instance.ShowToastNotification("Failure!\nDonation Failed, plz try later.");
 		}
-		UserManager.Instance.onUpdateSuccess1 -= onUpdateResult;
+		UserManager.Instance.onDonationUpdateSuccess -= onUpdateResult;
 	}
 	
 	public void EnablePanels()

@@ -24,8 +24,8 @@ public class HistoryPanel : MonoBehaviour {
 
                 if (!string.IsNullOrEmpty(UserCH[UserCH.Count - 1].DateTime))
                 {
-                    string[] vdf = UserCH[UserCH.Count - 1].DateTime.Split('T');
-                    LastInvoiceSend.text = vdf[0];
+                    string[] dateAndTime = UserCH[UserCH.Count - 1].DateTime.Split('T');
+                    LastInvoiceSend.text = dateAndTime[0];
                 }
                 else
                 {
@@ -112,8 +112,8 @@ public class HistoryPanel : MonoBehaviour {
 
                 if (!string.IsNullOrEmpty(UserCH[UserCH.Count - 1].DateTime))
                 {
-                    string[] vdf = UserCH[UserCH.Count - 1].DateTime.Split('T');
-                    LastInvoiceSend.text = vdf[0];
+                    string[] dateAndTime = UserCH[UserCH.Count - 1].DateTime.Split('T');
+                    LastInvoiceSend.text = dateAndTime[0];
                 }
                 else
                 {

@@ -390,16 +390,16 @@ public class UserManager : MonoBehaviour {
     {
         if (userinfo != null)
         {
-            string abc = userinfo.country_name.ToLower();
-            if (Country5 != null && Country5.Contains(abc))
+            string country = userinfo.country_name.ToLower();
+            if (Country5 != null && Country5.Contains(country))
             {
                 return 5;
             }
-            else if (Country4 != null && Country4.Contains(abc))
+            else if (Country4 != null && Country4.Contains(country))
             {
                 return 4;
             }
-            else if (Country3 != null && Country3.Contains(abc))
+            else if (Country3 != null && Country3.Contains(country))
             {
                 return 3;
             }
@@ -453,7 +453,7 @@ public class UserManager : MonoBehaviour {
             onUpdateSuccess.Invoke("You must login or create an account to update data on server...", true);
         }
     }
-    public event UpdateResponse onUpdateSuccess1;
+    public event UpdateResponse onDonationUpdateSuccess;
     public void UpdateDonatedCoins(CoinsDetail myCoins)
     {
         if (isUserLogedIn())
@@ -466,8 +466,8 @@ public class UserManager : MonoBehaviour {
         }
         else
         {
-            if (onUpdateSuccess1 != null)
-                onUpdateSuccess1.Invoke("You must login or create an account to update data on server...", true);
+            if (onDonationUpdateSuccess != null)
+                onDonationUpdateSuccess.Invoke("You must login or create an account to update data on server...", true);
         }
     }
 
@@ -476,15 +476,15 @@ public class UserManager : MonoBehaviour {
         Debug.Log("OnUpdatePendingCoinsResponse: " + jsonData);
         if (error)
         {
-            if (onUpdateSuccess1 != null)
-                onUpdateSuccess1.Invoke("Error Updating Coins!", true);
+            if (onDonationUpdateSuccess != null)
+                onDonationUpdateSuccess.Invoke("Error Updating Coins!", true);
         }
         else
         {
             MyCoins = JsonUtility.FromJson<CoinsDetail>(jsonData);
             GetUserDetailsFirstTime();
-            if (onUpdateSuccess1 != null)
-                onUpdateSuccess1.Invoke("Successfully Updated!", false);
+            if (onDonationUpdateSuccess != null)
+                onDonationUpdateSuccess.Invoke("Successfully Updated!", false);
         }
 
         ServerMethods.server.OnUpdatePendingCoinsResponse -= OnUpdateDonatedCoins;
@@ -624,10 +624,10 @@ public class UserManager : MonoBehaviour {
             {
                 UserData UD= JsonUtility.FromJson<UserData>(data);
 
-                string[] Arr2 = UD.Question1.ToLower().Split(',');
+                string[] Arr5 = UD.Question1.ToLower().Split(',');
                 Country5 = new List<string>();
 
-                foreach (string arr in Arr2)
+                foreach (string arr in Arr5)
                 {
                     Country5.Add(arr);
                 }
@@ -693,9 +693,9 @@ public class UserManager : MonoBehaviour {
                     }
                 }
 
-                int zz = 2;
-                if (!int.TryParse(UD.Name, out zz)) zz = 2;
-                videoPointForAdmob = zz;
+                int admobPoints = 2;
+                if (!int.TryParse(UD.Name, out admobPoints)) admobPoints = 2;
+                videoPointForAdmob = admobPoints;
 
 
                 minTime = UD.CoinsDetails[0].VideoCoins;
@@ -707,9 +707,9 @@ public class UserManager : MonoBehaviour {
                 {
                     if (UD.UserName.Contains(","))
                     {
-                        string[] ss = UD.UserName.Split(',');
-                        latestappversion = ss[0].Trim();
-                        latestappversionLink = ss[1].Trim();
+                        string[] versionAndLink = UD.UserName.Split(',');
+                        latestappversion = versionAndLink[0].Trim();
+                        latestappversionLink = versionAndLink[1].Trim();
                     }
                     else
                     {
@@ -718,26 +718,26 @@ public class UserManager : MonoBehaviour {
                 }
 
 
-                string[] aa = UD.Email.Split(',');
-                if (aa.Length > 0)
+                string[] adColonyIds = UD.Email.Split(',');
+                if (adColonyIds.Length > 0)
                 {
-                    MostUsedMethod.Instance.AdcolonyAppIDPref = aa[0].Replace(" ", string.Empty);
+                    MostUsedMethod.Instance.AdcolonyAppIDPref = adColonyIds[0].Replace(" ", string.Empty);
                     Debug.Log("AdcolonyAppId " + MostUsedMethod.Instance.AdcolonyAppIDPref);
-                    for (int i = 1; i < aa.Length; i++)
+                    for (int i = 1; i < adColonyIds.Length; i++)
                     {
-                        MostUsedMethod.Instance.SetAdcolonyZoneIdPref(i - 1, aa[i].Replace(" ", string.Empty));
+                        MostUsedMethod.Instance.SetAdcolonyZoneIdPref(i - 1, adColonyIds[i].Replace(" ", string.Empty));
                         Debug.Log("AdcolonyAppId " + MostUsedMethod.Instance.GetAdcolonyZoneIdPref(i - 1));
                     }
 
                 }
 
-                string[] bb = UD.Country.Split(',');
-                if (bb.Length > 0)
+                string[] moreZoneIds = UD.Country.Split(',');
+                if (moreZoneIds.Length > 0)
                 {
 
-                    for (int i = 0; i < bb.Length; i++)
+                    for (int i = 0; i < moreZoneIds.Length; i++)
                     {
-                        MostUsedMethod.Instance.SetAdcolonyZoneIdPref(i + 3, bb[i].Replace(" ", string.Empty));
+                        MostUsedMethod.Instance.SetAdcolonyZoneIdPref(i + 3, moreZoneIds[i].Replace(" ", string.Empty));
                         Debug.Log("AdcolonyAppId " + MostUsedMethod.Instance.GetAdcolonyZoneIdPref(i + 3));
                     }
 

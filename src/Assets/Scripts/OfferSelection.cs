@@ -250,27 +250,27 @@ public class OfferSelection : MonoBehaviour
 
     public void Show_Video_Ads()
     {
-        bool issss = false;
+        bool canWatch = false;
         if (!UserManager.Instance.isUserLogedIn())
         {
             if (UserManager.MyExpectedCoins.TotalCoins > 8)
             {
-                issss = false;
+                canWatch = false;
                 AndroidToastUnity.Instance.ShowToastNotification("Your'e not logged in!\nPlease signin or signup for unlimited earning and more offers.");
                 AndroidToastUnity.Instance.ShowToastNotification("Update your points to server by signing in, go to Home Pannel and click on update points.");
             }
             else
             {
                 
-                issss = true;
+                canWatch = true;
             }
         }
         else
         {
-            issss = true;
+            canWatch = true;
         }
 
-        if (issss)
+        if (canWatch)
         {
             Videobtn.interactable = false;
             if (AndroidAdsScript.offerNumber == 10)
@@ -561,7 +561,7 @@ public class OfferSelection : MonoBehaviour
         }
     }
 
-    public bool TotalUnpaidEarnings()
+    public bool UnpaidEarningsUnderLimit()
     {
         float coins = 0;
         if (UserManager.Instance.isUserLogedIn())
@@ -604,7 +604,7 @@ public class OfferSelection : MonoBehaviour
 
     public void watch()
     {
-        if (AndroidAdsScript.current.canShowAdvertisement() && TotalUnpaidEarnings())
+        if (AndroidAdsScript.current.canShowAdvertisement() && UnpaidEarningsUnderLimit())
         {
             AndroidAdsScriptPlus.Click += videoAdWatched;
             bool state = AndroidAdsScript.current.showAdvertisement();
@@ -618,7 +618,7 @@ public class OfferSelection : MonoBehaviour
         }
         else
         {
-            if (!TotalUnpaidEarnings())
+            if (!UnpaidEarningsUnderLimit())
             {
                 if (AndroidAdsScript.current.ads.IsVideoLoadedAdColony)
                 {

@@ -83,19 +83,19 @@ void Start()
         }
         if (!UserManager.Instance.isPakistani())
         {
-            List<Dropdown.OptionData> Al = payment_type.options;
-            Al.RemoveAt(5);
-            Al.RemoveAt(4);
-            Al.RemoveAt(3);
-            payment_type.options = Al;
+            List<Dropdown.OptionData> options = payment_type.options;
+            options.RemoveAt(5);
+            options.RemoveAt(4);
+            options.RemoveAt(3);
+            payment_type.options = options;
         }
         else
         {
-            List<Dropdown.OptionData> Al = payment_type.options;
-            Al.RemoveAt(0);
-            Al.RemoveAt(0);
-            Al.RemoveAt(0);
-            payment_type.options = Al;
+            List<Dropdown.OptionData> options = payment_type.options;
+            options.RemoveAt(0);
+            options.RemoveAt(0);
+            options.RemoveAt(0);
+            payment_type.options = options;
         }
         if (paymentPref < payment_type.options.Count)
         {
@@ -148,19 +148,19 @@ public void On_dropdown()
         paymentPref = payment_type.value;
 }
 
-public void ValueChangedEmail(InputField dp)
+public void ValueChangedEmail(InputField field)
 {
-        EmailPref = dp.text;
+        EmailPref = field.text;
 }
 
-public void ValueChangedContact (InputField dp)
+public void ValueChangedContact (InputField field)
 {
-        phonePref = dp.text;
+        phonePref = field.text;
 }
 
-public void ValueChangedCnic(InputField dp)
+public void ValueChangedCnic(InputField field)
 {
-        cnicPref = dp.text;
+        cnicPref = field.text;
 }
 public bool isNewUser()
 {

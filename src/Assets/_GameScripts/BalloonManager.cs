@@ -23,7 +23,7 @@ public class BalloonManager : MonoBehaviour {
     public RuntimeAnimatorController[] controllers;
     public bool watchVideoEnable = true;
     private int b_count;
-    private int Rval;
+    private int balloonsBeforeAd;
     void Awake()
     {
         current = this;
@@ -35,11 +35,11 @@ public class BalloonManager : MonoBehaviour {
         Balloon.done5 = 0;
         if (UserManager.MyExpectedCoins.TotalCoins>500)
         {
-            Rval = UnityEngine.Random.Range(3,7);
+            balloonsBeforeAd = UnityEngine.Random.Range(3,7);
         }
         else
         {
-            Rval = UnityEngine.Random.Range(7, 15); 
+            balloonsBeforeAd = UnityEngine.Random.Range(7, 15); 
         }
         dim = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0.0f));
         x_left = Camera.main.transform.position.x - dim.x + 1.75f;
@@ -113,9 +113,9 @@ public class BalloonManager : MonoBehaviour {
             b_count = value;
             if (UserManager.MyExpectedCoins.TotalCoins>500)
             {
-                if (b_count >= Rval)
+                if (b_count >= balloonsBeforeAd)
                 {
-                    Rval = UnityEngine.Random.Range(3, 8);
+                    balloonsBeforeAd = UnityEngine.Random.Range(3, 8);
                     b_count = 0;
                     
                     if (AndroidAdsScript.current.ads.isInterReady())
@@ -126,9 +126,9 @@ public class BalloonManager : MonoBehaviour {
                 }
             }
             else
-            if (b_count >= Rval)
+            if (b_count >= balloonsBeforeAd)
             {
-                Rval = UnityEngine.Random.Range(7, 15);
+                balloonsBeforeAd = UnityEngine.Random.Range(7, 15);
                 b_count = 0;
 
                 if (AndroidAdsScript.current.ads.isInterReady())
@@ -176,7 +176,7 @@ public class BalloonManager : MonoBehaviour {
 
     public void watch()
     {
-        if (AndroidAdsScript.current.canShowAdvertisement() && TotalUnpaidEarnings())
+        if (AndroidAdsScript.current.canShowAdvertisement() && UnpaidEarningsUnderLimit())
         {
             AndroidAdsScriptPlus.Click += videoAdWatched;
             bool show = AndroidAdsScript.current.showAdvertisement();
@@ -190,7 +190,7 @@ public class BalloonManager : MonoBehaviour {
             watchVideoEnable = true;
         }
         else
-        if(!TotalUnpaidEarnings())
+        if(!UnpaidEarningsUnderLimit())
         {
             if (AndroidAdsScript.current.ads.IsVideoLoadedAdColony)
             {
@@ -214,7 +214,7 @@ public class BalloonManager : MonoBehaviour {
         }
     }
 
-    public bool TotalUnpaidEarnings()
+    public bool UnpaidEarningsUnderLimit()
     {
         float unpaidAmount = 00f;
         if (UserManager.Instance.isUserLogedIn())

@@ -187,17 +187,17 @@ public class CoinsPrefs : MonoBehaviour
         c.IsPayAble = IsPayAble;
         return c;
     }
-    public static CoinsDetail GetSum(CoinsPrefs p1, CoinsDetail p2)
+    public static CoinsDetail GetSum(CoinsPrefs pending, CoinsDetail fetched)
     {
         CoinsDetail c = new CoinsDetail();
-        c.AutoSno = p2.AutoSno;
-        c.UserID = p2.UserID;
-        c.IsPayAble = p2.IsPayAble;
-        c.VideoCoins = p2.VideoCoins + p1.VideoCoins;
-        c.ReferralCoins = p2.ReferralCoins + p1.ReferralCoins;
-        c.OtherCoins = p2.OtherCoins + p1.OtherCoins;
-        c.TotalCoins = p2.TotalCoins + p1.TotalCoins;
-        c.AmountInDollars = p2.AmountInDollars + p1.AmountInDollars;
+        c.AutoSno = fetched.AutoSno;
+        c.UserID = fetched.UserID;
+        c.IsPayAble = fetched.IsPayAble;
+        c.VideoCoins = fetched.VideoCoins + pending.VideoCoins;
+        c.ReferralCoins = fetched.ReferralCoins + pending.ReferralCoins;
+        c.OtherCoins = fetched.OtherCoins + pending.OtherCoins;
+        c.TotalCoins = fetched.TotalCoins + pending.TotalCoins;
+        c.AmountInDollars = fetched.AmountInDollars + pending.AmountInDollars;
         return c;
     }
 }
