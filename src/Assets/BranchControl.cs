@@ -100,8 +100,8 @@ public class BranchControl : MonoBehaviour {
 			universalObject = new BranchUniversalObject();
 			universalObject.canonicalIdentifier = "watchtocash";
 			universalObject.title = "Watch to Cash - Earn Real Money";
-			universalObject.contentDescription = ""+ shareMessage;
-			universalObject.imageUrl = ""+ shareImageLink;
+			universalObject.contentDescription = shareMessage;
+			universalObject.imageUrl = shareImageLink;
 			universalObject.metadata.AddCustomMetadata("linksource", "androidappwatchtocash");
 
 
@@ -174,8 +174,8 @@ public class BranchControl : MonoBehaviour {
 				universalObject = new BranchUniversalObject();
 				universalObject.canonicalIdentifier = "watchtocash";
 				universalObject.title = "Watch to Cash";
-				universalObject.contentDescription = ""+shareMessage;
-				universalObject.imageUrl = ""+ shareImageLink;
+				universalObject.contentDescription = shareMessage;
+				universalObject.imageUrl = shareImageLink;
 				universalObject.metadata.AddCustomMetadata("linksource", "androidappwatchtocash");
 			}
 

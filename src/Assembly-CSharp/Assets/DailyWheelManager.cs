@@ -282,8 +282,7 @@ public class DailyWheelManager : MonoBehaviour
             yield return null;
         }
 
-        int toWin = int.Parse(target.GetComponentInChildren<Text>().text);
-        reward = toWin;
+        reward = int.Parse(target.GetComponentInChildren<Text>().text);
         EditLoggedInUser(timetarget.ToString("HH:mm:ss dd/MM/yyyy"), true);
     }
     void Rotate(float s)

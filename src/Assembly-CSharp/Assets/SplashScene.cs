@@ -143,14 +143,11 @@ public class SplashScene : MonoBehaviour
             }
             else
             {
-                int i = 0;
-                int d = 0;
-
                 CoinsDetail coindetail = new CoinsDetail();
-                coindetail.VideoCoins = i;
-                coindetail.ReferralCoins = d;
+                coindetail.VideoCoins = 0;
+                coindetail.ReferralCoins = 0;
                 coindetail.OtherCoins = 0;
-                coindetail.TotalCoins = i + d;
+                coindetail.TotalCoins = 0;
                 coindetail.IsPayAble = false;
                 coindetail.UserID = UserManager.MyUser.UserID;
 
@@ -407,14 +404,11 @@ public class SplashScene : MonoBehaviour
             }
             else
             {
-                int i = 0;
-                int d = 0;
-
                 CoinsDetail coindetail = new CoinsDetail();
-                coindetail.VideoCoins = i;
-                coindetail.ReferralCoins = d;
+                coindetail.VideoCoins = 0;
+                coindetail.ReferralCoins = 0;
                 coindetail.OtherCoins = 0;
-                coindetail.TotalCoins = i + d;
+                coindetail.TotalCoins = 0;
                 coindetail.IsPayAble = false;
                 coindetail.UserID = UserManager.MyUser.UserID;
 
@@ -442,12 +436,11 @@ public class SplashScene : MonoBehaviour
             }
             else if(StartPanel.activeSelf)
             {
-                bool tryConfrim = false;
                 try
                 {
                     AndroidJavaClass activityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                     AndroidJavaObject activity = activityClass.GetStatic<AndroidJavaObject>("currentActivity");
-                    tryConfrim = activity.Call<bool>("moveTaskToBack", true);
+                    activity.Call<bool>("moveTaskToBack", true);
                 }
                 catch (Exception)
                 {
@@ -471,7 +464,7 @@ public class SplashScene : MonoBehaviour
         AndroidToastUnity.Instance.ShowToastNotification("Loading App Data!");
 
         yield return new WaitForSeconds(.05f);
-        AsyncOperation async = SceneManager.LoadSceneAsync("MainMenu");
+        SceneManager.LoadSceneAsync("MainMenu");
 
         yield return new WaitForSeconds(.1f);
         loading.text = "LOADING.";
@@ -486,7 +479,7 @@ public class SplashScene : MonoBehaviour
     {
         AndroidToastUnity.Instance.ShowToastNotification("Loading App Data!");
         yield return new WaitForSeconds(.05f);
-        AsyncOperation async = SceneManager.LoadSceneAsync("MainMenu");
+        SceneManager.LoadSceneAsync("MainMenu");
 
         yield return new WaitForSeconds(.1f);
         loading.text = "LOADING.";

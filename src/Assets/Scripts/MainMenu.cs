@@ -101,12 +101,11 @@ public class MainMenu : MonoBehaviour
     public void Exit_App()
     {
 #if UNITY_ANDROID
-        bool success = false;
         try
         {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            success = activity.Call<bool>("moveTaskToBack", true);
+            activity.Call<bool>("moveTaskToBack", true);
         }
         catch (System.Exception ex)
         {

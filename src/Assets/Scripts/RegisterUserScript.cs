@@ -139,13 +139,11 @@ public class RegisterUserScript : MonoBehaviour {
 			else
 			{
 
-				int vcoins = 0;
-				int rcoins = 0;
 				CoinsDetail cd = new CoinsDetail();
-				cd.VideoCoins = vcoins;
-				cd.ReferralCoins = rcoins;
+				cd.VideoCoins = 0;
+				cd.ReferralCoins = 0;
 				cd.OtherCoins = 0;
-				cd.TotalCoins = vcoins + rcoins;
+				cd.TotalCoins = 0;
 				cd.IsPayAble = false;
 				cd.UserID = UserManager.MyUser.UserID;
 
@@ -366,13 +364,11 @@ public class RegisterUserScript : MonoBehaviour {
 			else
 			{
 
-				int vcoins = 0;
-				int rcoins = 0;
 				CoinsDetail cd = new CoinsDetail();
-				cd.VideoCoins = vcoins;
-				cd.ReferralCoins = rcoins;
+				cd.VideoCoins = 0;
+				cd.ReferralCoins = 0;
 				cd.OtherCoins = 0;
-				cd.TotalCoins = vcoins + rcoins;
+				cd.TotalCoins = 0;
 				cd.IsPayAble = false;
 				cd.UserID = UserManager.MyUser.UserID;
 

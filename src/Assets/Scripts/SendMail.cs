@@ -192,10 +192,10 @@ public void EmailUs()
         }
     if (UserManager.MyExpectedCoins.TotalCoins * GlobalValues.con_rate >= GlobalValues.USD_Threshold)
     {
-        payment_method = payment_type.options[payment_type.value].text.ToString();
+        payment_method = payment_type.options[payment_type.value].text;
         if (payment_method.Contains("Jazz Cash") || payment_method.Contains("Easy Paisa"))
         {
-            if (string.IsNullOrEmpty(ContactNumber.text.ToString()))
+            if (string.IsNullOrEmpty(ContactNumber.text))
             {
                 AndroidToastUnity.Instance.ShowToastNotification("Enter Your Jazz Cash/ Easy Paisa number to request payment");
                 StartCoroutine(ShowAdStart());

@@ -216,7 +216,7 @@ public class BalloonManager : MonoBehaviour {
 
     public bool UnpaidEarningsUnderLimit()
     {
-        float unpaidAmount = 00f;
+        float unpaidAmount = 0f;
         if (UserManager.Instance.isUserLogedIn())
         {
             List<CoinsHistory> coinsHistories = UserManager.MyData.CoinsHistories;
