@@ -1,5 +1,5 @@
 // The scenes as the Unity editor held them, in their plainest form: each builder makes the objects a scene
-// holds, with the first commit's components on them and their fields wired as the inspector wired them.
+// holds, with the game's components on them and their fields wired as the inspector wired them.
 using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;

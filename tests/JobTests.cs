@@ -1,4 +1,4 @@
-// One test a job, as a user does it from the player.
+// One test for each thing a user does, done from the player.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// The rules, branches and error paths the jobs rest on.
+// The rules, branches and error paths that those tests rest on.
 using System;
 using System.Linq;
 using UnityEngine;
